@@ -72,10 +72,12 @@ internal class PeiProcessing
                 }
             }
 
-            // Header only; the SDS payload follows on later lines.
+            // Header only; the SDS payload follows on later lines. A new header drops the lines
+            // still buffered for an unfinished earlier response.
             if (line.StartsWith("+CTSDSR")) // SDS transfer, Part 1
             {
                 _commandBuffer = line;
+                _lineBuffer.Clear();
             }
 
             // The header line may already hold an entry, so it is buffered as well; further

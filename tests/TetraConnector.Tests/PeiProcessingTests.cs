@@ -38,6 +38,8 @@ public class PeiProcessingTests
     {
         var pei = new PeiProcessing();
         Assert.Null(pei.Process("820001014869"));
+        Assert.Null(pei.Process("+CTSDSR: 12,1234,1,1001,0,42"));
+        Assert.Null(pei.Process("82000101486"));
 
         Assert.Null(pei.Process("+CTSDSR: 12,1234,1,1001,0,48"));
         Assert.Null(pei.Process("820001"));
