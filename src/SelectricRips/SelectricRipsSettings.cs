@@ -11,7 +11,7 @@ public class SelectricRipsSettings
     public virtual string GroupMapPath { get; set; }
     public virtual string Encoding { get; set; }
     /// <summary>
-    /// Same defaults as the mmc and mnc parameters of GetTSI, so identities built with or without
+    /// Same defaults as the mcc and mnc parameters of GetTSI, so identities built with or without
     /// these settings get the same prefix.
     /// </summary>
     public virtual string DefaultMCC { get; set; } = "262";

@@ -31,14 +31,14 @@ public static class StringExtensions
     /// <summary>
     /// Get the Tetra Subscriber Identity from a string value.
     /// 
-    /// If the vale is shorter then 15 characters, it will be completed by the MMC and the MNC. If the
+    /// If the vale is shorter then 15 characters, it will be completed by the MCC and the MNC. If the
     /// string value is longer then 15 characters, only the last 15 characters are returned.
     /// </summary>
     /// <param name="str">Value to parse.</param>
-    /// <param name="mmc">Mobive Contry Code</param>
+    /// <param name="mcc">Mobile Country Code</param>
     /// <param name="mnc">Mobile Network Code</param>
-    /// <returns>Tetra Short Subscriber Identity</returns>
-    public static string GetTSI(this string str, string mmc = "262", string mnc = "1001")
+    /// <returns>Tetra Subscriber Identity</returns>
+    public static string GetTSI(this string str, string mcc = "262", string mnc = "1001")
     {
         if (str == null)
             return null;
@@ -61,7 +61,7 @@ public static class StringExtensions
             result = mnc + result;
 
         if (result.Length == 12)
-            result = mmc + result;
+            result = mcc + result;
 
         if (result.Length > 15)
             result = result.Substring(result.Length - 15);
